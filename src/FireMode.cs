@@ -1,0 +1,692 @@
+using System;
+using System.Collections.Generic;
+using DG.Tweening;
+using UniRx;
+using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+using Random = UnityEngine.Random;
+
+public class FireMode : MonoBehaviour
+{
+	private enum weaponType
+	{
+		pistol,
+		revolver,
+		auto,
+		rifle,
+		snip,
+		gran
+	}
+
+	public Game game;
+
+	public bool isReady = true;
+
+	public bool isReadyLaunch = true;
+
+	public bool isCanShot = true;
+
+	[Header("UI")]
+	public Button reloadBtn;
+
+	public Button lightBtn;
+
+	public Button laserBtn;
+
+	public Button screenBtn;
+
+	public Button launcherBtn;
+
+	public Text ammoText;
+
+	public Text ammoAllText;
+
+	[Header("Ресурсы")]
+	public List<Sprite> lightSprite;
+
+	public List<Sprite> laserSprite;
+
+	public GameObject bulletPrefab;
+
+	public List<AudioSource> suppressorSoundList;
+
+	public int numSuppressor = 0;
+
+	public AudioSource launcherSound;
+
+	public AudioSource launcherReloadSound;
+
+	[Header("Параметры")]
+	public BoolReactiveProperty isLaser;
+
+	public BoolReactiveProperty isLight;
+
+	public IntReactiveProperty ammoCurrent;
+
+	public bool isSilencer;
+
+	public bool isScope;
+
+	public bool isLauncher;
+
+	private int weaponNum;
+
+	private weaponType type;
+
+	private Weapon weapon;
+
+	private bool isPressedScreenBtn;
+
+	private CompositeDisposable disposable;
+
+	private CompositeDisposable disposable2;
+
+	private GameObject laserPartObj;
+
+	private GameObject lightPartObj;
+
+	private GameObject launcherPartObj;
+
+	private void OnEnable()
+	{
+		disposable = new CompositeDisposable();
+		disposable2 = new CompositeDisposable();
+		Invoke("StartSet", 0.015f);
+	}
+
+	private void OnDisable()
+	{
+		disposable.Clear();
+		AudioSource[] array = Object.FindObjectsOfType<AudioSource>();
+		foreach (AudioSource audioSource in array)
+		{
+			if (audioSource != game.ui.clickBackSnd)
+			{
+				audioSource.Stop();
+			}
+		}
+		isPressedScreenBtn = false;
+	}
+
+	private void StartSet()
+	{
+		game = Game.instance;
+		weaponNum = game.ui.chooseItem;
+		weapon = game.weaponList[weaponNum];
+		ammoAllText.text = weapon.ammo.ToString();
+		if (weaponNum < 12 && weaponNum != 6 && weaponNum != 7)
+		{
+			type = weaponType.pistol;
+		}
+		if (weaponNum == 6 || weaponNum == 7)
+		{
+			type = weaponType.revolver;
+		}
+		if ((weaponNum < 20 && weaponNum > 11) || (weaponNum < 30 && weaponNum > 25))
+		{
+			type = weaponType.auto;
+		}
+		if (weaponNum == 20)
+		{
+			type = weaponType.snip;
+		}
+		if (weaponNum == 21)
+		{
+			type = weaponType.gran;
+		}
+		if (weaponNum < 26 && weaponNum > 21)
+		{
+			type = weaponType.rifle;
+		}
+		foreach (Weapon weapon in game.weaponList)
+		{
+			weapon.transform.parent.gameObject.SetActive(false);
+		}
+		weapon.transform.parent.gameObject.SetActive(true);
+		if ((bool)weapon.magTrans)
+		{
+			weapon.magTrans.localPosition = weapon.startMagPosition;
+		}
+		isReady = true;
+		isReadyLaunch = true;
+		ammoCurrent.Value = weapon.ammo;
+		isCanShot = true;
+		isPressedScreenBtn = false;
+		reloadBtn.interactable = true;
+		checkLaser();
+		checkLight();
+		checkScope();
+		checkSilence();
+		checkLauncher();
+		launcherBtn.gameObject.SetActive(isLauncher);
+		isLaser.Value = !isLaser.Value;
+		isLaser.Value = !isLaser.Value;
+		isLight.Value = !isLight.Value;
+		isLight.Value = !isLight.Value;
+		weapon.particle.transform.position = findBarrel();
+	}
+
+	private void Start()
+	{
+		ammoCurrent.Subscribe(delegate(int i)
+		{
+			ammoText.text = i.ToString();
+			if (i <= 0)
+			{
+				Observable.Timer(TimeSpan.FromSeconds(0.1f)).Subscribe(delegate
+				{
+					btnReload();
+				});
+			}
+		}).AddTo(this);
+		isLight.Subscribe(delegate(bool b)
+		{
+			lightBtn.image.sprite = lightSprite[(!b) ? 0 : 1];
+			if ((bool)lightPartObj)
+			{
+				lightPartObj.SetActive(b);
+			}
+		}).AddTo(this);
+		isLaser.Subscribe(delegate(bool b)
+		{
+			laserBtn.image.sprite = laserSprite[(!b) ? 0 : 1];
+			if ((bool)laserPartObj)
+			{
+				laserPartObj.SetActive(b);
+			}
+		}).AddTo(this);
+		this.ObserveEveryValueChanged((FireMode f) => f.laserPartObj).Skip(1).Pairwise()
+			.Subscribe(delegate(Pair<GameObject> g)
+			{
+				if (g.Previous != null)
+				{
+					for (int j = 0; j < g.Previous.transform.parent.childCount; j++)
+					{
+						g.Previous.transform.parent.GetChild(j).gameObject.SetActive(false);
+					}
+				}
+			})
+			.AddTo(this);
+	}
+
+	public void btnDownShot()
+	{
+		Observable.Timer(TimeSpan.FromSeconds(0.1f)).Subscribe(delegate
+		{
+			if (Input.touchCount > 1)
+			{
+				return;
+			}
+			if (type != weaponType.auto)
+			{
+				if (isCanShot)
+				{
+					Shot();
+				}
+			}
+			else
+			{
+				disposable2.Clear();
+				isPressedScreenBtn = true;
+				Observable.Interval(TimeSpan.FromSeconds(weapon.timeShot)).StartWith(0L)
+					.TakeWhile((long _) => isPressedScreenBtn)
+					.Subscribe(delegate
+					{
+						Shot();
+					})
+					.AddTo(disposable2);
+			}
+		}).AddTo(disposable);
+	}
+
+	public void btnUpShot()
+	{
+		Observable.Timer(TimeSpan.FromSeconds(0.1f)).Subscribe(delegate
+		{
+			isPressedScreenBtn = false;
+		}).AddTo(disposable);
+	}
+
+	public void Shot()
+	{
+		if (ammoCurrent.Value <= 0 || !isReady)
+		{
+			return;
+		}
+		isCanShot = false;
+		ammoCurrent.Value--;
+		if (isSilencer && !isScope)
+		{
+			Game.instance.COIN.Value += 2;
+		}
+		else if (isScope && !isSilencer)
+		{
+			Game.instance.COIN.Value += 3;
+		}
+		else if (isScope && isSilencer)
+		{
+			Game.instance.COIN.Value += 5;
+		}
+		else
+		{
+			Game.instance.COIN.Value++;
+		}
+		if (type == weaponType.pistol || type == weaponType.snip || type == weaponType.rifle || type == weaponType.revolver || type == weaponType.gran)
+		{
+			weapon.transform.parent.transform.DOLocalMove(weapon.endRecoilPosition, 0.1f).OnComplete(delegate
+			{
+				weapon.transform.parent.transform.DOLocalMove(weapon.startRecoilPosition, 0.2f);
+			});
+			weapon.transform.parent.transform.DOLocalRotate(weapon.endRecoilAngle, 0.1f).OnComplete(delegate
+			{
+				weapon.transform.parent.transform.DOLocalRotate(weapon.startRecoilAngle, 0.2f);
+			});
+			weapon.triggerTrans.DOLocalMove(weapon.endTriggerPosition, 0.15f).OnComplete(delegate
+			{
+				weapon.triggerTrans.DOLocalMove(weapon.startTriggerPosition, 0.15f);
+			});
+			weapon.triggerTrans.DOLocalRotate(weapon.endTriggerAngle, 0.15f).OnComplete(delegate
+			{
+				weapon.triggerTrans.DOLocalRotate(weapon.startTriggerAngle, 0.15f);
+			});
+			weapon.sliderTrans.DOLocalMove(weapon.endSliderPosition, 0.075f).OnComplete(delegate
+			{
+				weapon.sliderTrans.DOLocalMove(weapon.startSliderPosition, 0.075f);
+			});
+		}
+		if (type == weaponType.auto)
+		{
+			weapon.transform.parent.transform.DOLocalMove(weapon.endRecoilPosition, 0.075f).OnComplete(delegate
+			{
+				weapon.transform.parent.transform.DOLocalMove(weapon.startRecoilPosition, 0.075f);
+			});
+			weapon.transform.parent.transform.DOLocalRotate(weapon.endRecoilAngle, 0.075f).OnComplete(delegate
+			{
+				weapon.transform.parent.transform.DOLocalRotate(weapon.startRecoilAngle, 0.075f);
+			});
+			weapon.triggerTrans.DOLocalMove(weapon.endTriggerPosition, 0.15f).OnComplete(delegate
+			{
+				weapon.triggerTrans.DOLocalMove(weapon.startTriggerPosition, 0.15f);
+			});
+			weapon.triggerTrans.DOLocalRotate(weapon.endTriggerAngle, 0.15f).OnComplete(delegate
+			{
+				weapon.triggerTrans.DOLocalRotate(weapon.startTriggerAngle, 0.15f);
+			});
+			weapon.sliderTrans.DOLocalMove(weapon.endSliderPosition, 0.05f).OnComplete(delegate
+			{
+				weapon.sliderTrans.DOLocalMove(weapon.startSliderPosition, 0.05f);
+			});
+		}
+		if (type != weaponType.revolver)
+		{
+			bulletUp(weapon.bulletPlaceTrans);
+		}
+		else
+		{
+			weapon.barRect.DOLocalMoveY(weapon.barOffset * (float)(weapon.ammo - ammoCurrent.Value), 0.15f);
+		}
+		weapon.particle.Stop();
+		weapon.particle.Play();
+		if (weaponNum <= 20 || (weaponNum > 25 && weaponNum < 30))
+		{
+			checkSilence();
+			if (!isSilencer)
+			{
+				weapon.shotSndList[Random.Range(0, 2)].Play();
+			}
+			else
+			{
+				suppressorSoundList[Random.Range(numSuppressor * 2, numSuppressor * 2 + 2)].Play();
+			}
+		}
+		else if (weaponNum == 21)
+		{
+			weapon.shotSndList[0].Play();
+		}
+		else
+		{
+			weapon.shotSndList[Random.Range(0, 2)].Play();
+			Observable.Timer(TimeSpan.FromSeconds(weapon.timeShot / 2f)).Subscribe(delegate
+			{
+				if (ammoCurrent.Value != 0 && (bool)weapon.pumpSnd)
+				{
+					weapon.pumpSnd.Play();
+					weapon.pumpTrans.DOLocalMove(weapon.endPumpPosition, 0.1f).OnComplete(delegate
+					{
+						weapon.pumpTrans.DOLocalMove(weapon.startPumpPosition, 0.1f);
+					});
+				}
+			});
+		}
+		Observable.Timer(TimeSpan.FromSeconds(weapon.timeShot)).Subscribe(delegate
+		{
+			isCanShot = true;
+		});
+	}
+
+	public void btnReload()
+	{
+		game.ui.clickSnd.Play();
+		reloadBtn.interactable = false;
+		isReady = false;
+		if (type == weaponType.pistol || type == weaponType.snip || type == weaponType.revolver || type == weaponType.auto)
+		{
+			weapon.magoutSnd.Play();
+			if ((bool)weapon.magTrans)
+			{
+				weapon.magTrans.DOLocalMove(weapon.endMagPosition, 0.2f);
+			}
+			if (type == weaponType.pistol)
+			{
+				weapon.sliderTrans.DOLocalMove(weapon.endSliderPosition, 0.2f);
+			}
+			if (type == weaponType.revolver)
+			{
+				weapon.barRect.DOLocalMoveY(0f, 0.5f);
+				VSound.Play("barrel", false, true, true);
+				for (int i = 0; i < weapon.ammo; i++)
+				{
+					bulletUp(weapon.bulletPlaceTrans);
+				}
+			}
+			Observable.Timer(TimeSpan.FromSeconds(0.4f)).Subscribe(delegate
+			{
+				ammoCurrent.Value = weapon.ammo;
+				weapon.magTrans.DOLocalMove(weapon.startMagPosition, 0.4f).SetEase(Ease.Linear);
+			}).AddTo(disposable);
+			Observable.Timer(TimeSpan.FromSeconds(0.8f)).Subscribe(delegate
+			{
+				if ((bool)weapon.maginSnd)
+				{
+					weapon.maginSnd.Play();
+				}
+				if (type == weaponType.pistol)
+				{
+					weapon.sliderTrans.DOLocalMove(weapon.startSliderPosition, 0.2f);
+				}
+				else
+				{
+					weapon.sliderTrans.DOLocalMove(weapon.endSliderPosition, 0.25f).OnComplete(delegate
+					{
+						weapon.sliderTrans.DOLocalMove(weapon.startSliderPosition, 0.25f);
+					});
+				}
+			}).AddTo(disposable);
+			Observable.Timer(TimeSpan.FromSeconds(1.3f)).Subscribe(delegate
+			{
+				if ((bool)weapon.sliderSnd)
+				{
+					weapon.sliderSnd.Play();
+				}
+				isReady = true;
+				reloadBtn.interactable = true;
+			}).AddTo(disposable);
+		}
+		else if (type == weaponType.rifle)
+		{
+			if ((bool)weapon.reloadSnd)
+			{
+				weapon.reloadSnd.Play();
+			}
+			Observable.Interval(TimeSpan.FromSeconds(0.15f)).Delay(TimeSpan.FromSeconds(1.2f))
+				.TakeWhile((long _) => ammoCurrent.Value < weapon.ammo)
+				.Subscribe(delegate
+				{
+					weapon.insertSndList[0].Play();
+					ammoCurrent.Value++;
+				})
+				.AddTo(disposable);
+			Observable.Timer(TimeSpan.FromSeconds(1.2f + 0.15f * (float)(weapon.ammo - ammoCurrent.Value))).Subscribe(delegate
+			{
+				isReady = true;
+				reloadBtn.interactable = true;
+			}).AddTo(disposable);
+		}
+		else if (type == weaponType.gran)
+		{
+			Observable.Timer(TimeSpan.FromSeconds(1.3f)).Subscribe(delegate
+			{
+				if ((bool)weapon.reloadSnd)
+				{
+					weapon.reloadSnd.Play();
+				}
+				ammoCurrent.Value = weapon.ammo;
+				isReady = true;
+				reloadBtn.interactable = true;
+			}).AddTo(disposable);
+		}
+	}
+
+	public void btnLauncher()
+	{
+		if (!isReadyLaunch)
+		{
+			return;
+		}
+		launcherSound.Play();
+		isReadyLaunch = false;
+		game.COIN.Value += 5;
+		ParticleSystem[] componentsInChildren = launcherPartObj.GetComponentsInChildren<ParticleSystem>();
+		foreach (ParticleSystem particleSystem in componentsInChildren)
+		{
+			particleSystem.Stop();
+			particleSystem.Play();
+		}
+		weapon.transform.parent.transform.DOLocalMove(weapon.endRecoilPosition, 0.1f).OnComplete(delegate
+		{
+			weapon.transform.parent.transform.DOLocalMove(weapon.startRecoilPosition, 0.3f);
+		});
+		weapon.transform.parent.transform.DOLocalRotate(weapon.endRecoilAngle, 0.1f).OnComplete(delegate
+		{
+			weapon.transform.parent.transform.DOLocalRotate(weapon.startRecoilAngle, 0.3f);
+		});
+		Observable.Timer(TimeSpan.FromSeconds(0.1f + 0.3f)).Subscribe(delegate
+		{
+			launcherReloadSound.Play();
+			isReadyLaunch = true;
+		}).AddTo(disposable);
+	}
+
+	public void btnLight()
+	{
+		isLight.Value = !isLight.Value;
+		isLaser.Value &= !isLight.Value;
+	}
+
+	public void btnLaser()
+	{
+		isLaser.Value = !isLaser.Value;
+		isLight.Value &= !isLaser.Value;
+	}
+
+	public void checkSilence()
+	{
+		for (int i = 1; i < 5; i++)
+		{
+			Transform transform = weapon.transform.Find("mod_suppressor_0" + i);
+			if ((bool)transform && transform.gameObject.activeSelf)
+			{
+				isSilencer = true;
+				numSuppressor = i - 1;
+				return;
+			}
+		}
+		isSilencer = false;
+	}
+
+	public void checkScope()
+	{
+		for (int i = 1; i < 5; i++)
+		{
+			GameObject gameObject = game.buildMode.VFindGameObject(weapon.transform, "mod_scope_0" + i);
+			if ((bool)gameObject && gameObject.gameObject.activeSelf)
+			{
+				isScope = true;
+				return;
+			}
+		}
+		isScope = false;
+	}
+
+	public void checkLauncher()
+	{
+		GameObject gameObject = game.buildMode.VFindGameObject(weapon.transform, "mod_launcher_01");
+		if ((bool)gameObject && gameObject.gameObject.activeSelf)
+		{
+			isLauncher = true;
+			launcherPartObj = gameObject;
+		}
+		else
+		{
+			isLauncher = false;
+			launcherPartObj = null;
+		}
+	}
+
+	public void bulletUp(Transform trans)
+	{
+		GameObject gameObject = Object.Instantiate(bulletPrefab);
+		gameObject.transform.localScale = Vector3.one;
+		gameObject.transform.position = trans.position;
+		gameObject.transform.rotation = trans.rotation;
+		Rigidbody component = gameObject.GetComponent<Rigidbody>();
+		Transform transform = null;
+		if (type == weaponType.pistol || type == weaponType.revolver)
+		{
+			transform = gameObject.transform.Find("h");
+		}
+		if (type == weaponType.auto || type == weaponType.snip)
+		{
+			transform = gameObject.transform.Find("r");
+		}
+		if (type == weaponType.rifle)
+		{
+			transform = gameObject.transform.Find("s");
+		}
+		if ((bool)transform)
+		{
+			transform.gameObject.SetActive(true);
+		}
+		Vector3 force = gameObject.transform.up * Random.Range(-10f, -5f) + gameObject.transform.right * Random.Range(-10f, -5f) + gameObject.transform.forward * Random.Range(-3f, 0f);
+		if (type == weaponType.pistol)
+		{
+			force = gameObject.transform.up * Random.Range(40f, 50f) + gameObject.transform.right * Random.Range(-5f, 5f) + gameObject.transform.forward * Random.Range(-5f, 0f);
+		}
+		if (type == weaponType.revolver)
+		{
+			force = gameObject.transform.up * Random.Range(-5f, -0f) + gameObject.transform.right * Random.Range(-10f, -5f) + gameObject.transform.forward * Random.Range(-5f, 0f);
+		}
+		Vector3 torque = Vector3.up * Random.Range(-5f, 5f) + Vector3.back * Random.Range(-5f, 5f) + Vector3.right * Random.Range(-5f, 5f);
+		component.AddForce(force, ForceMode.Impulse);
+		component.AddTorque(torque, ForceMode.Impulse);
+		Object.Destroy(gameObject, 2.5f);
+	}
+
+	public void checkLaser()
+	{
+		for (int i = 1; i < 3; i++)
+		{
+			GameObject gameObject = game.buildMode.VFindGameObject(weapon.transform, "mod_laser_0" + i);
+			Transform transform = ((!gameObject) ? null : gameObject.transform);
+			if ((bool)transform && transform.gameObject.activeSelf)
+			{
+				laserBtn.gameObject.SetActive(true);
+				lightBtn.gameObject.SetActive(true);
+				Transform transform2 = transform.Find("mod_beam_red");
+				if ((bool)transform2)
+				{
+					laserPartObj = transform2.gameObject;
+				}
+				if (!transform2)
+				{
+					transform2 = transform.Find("mod_beam_green");
+					if ((bool)transform2)
+					{
+						laserPartObj = transform2.gameObject;
+					}
+				}
+				return;
+			}
+		}
+		Transform transform3 = weapon.transform.Find("mod_grip_04");
+		if ((bool)transform3 && transform3.gameObject.activeSelf)
+		{
+			laserBtn.gameObject.SetActive(true);
+			lightBtn.gameObject.SetActive(true);
+			Transform transform4 = transform3.Find("mod_beam_red");
+			if ((bool)transform4)
+			{
+				laserPartObj = transform4.gameObject;
+			}
+			if (!transform4)
+			{
+				transform4 = transform3.Find("mod_beam_green");
+				if ((bool)transform4)
+				{
+					laserPartObj = transform4.gameObject;
+				}
+			}
+			lightPartObj = transform3.Find("mod_beam_light").gameObject;
+			return;
+		}
+		laserPartObj = null;
+		laserBtn.gameObject.SetActive(false);
+	}
+
+	public void checkLight()
+	{
+		for (int i = 3; i < 5; i++)
+		{
+			GameObject gameObject = game.buildMode.VFindGameObject(weapon.transform, "mod_laser_0" + i);
+			Transform transform = ((!gameObject) ? null : gameObject.transform);
+			if ((bool)transform && transform.gameObject.activeSelf)
+			{
+				lightBtn.gameObject.SetActive(true);
+				lightPartObj = transform.Find("mod_beam_light").gameObject;
+				return;
+			}
+		}
+		Transform transform2 = weapon.transform.Find("mod_grip_04");
+		if ((bool)transform2 && transform2.gameObject.activeSelf)
+		{
+			laserBtn.gameObject.SetActive(true);
+			lightBtn.gameObject.SetActive(true);
+			Transform transform3 = transform2.Find("mod_beam_red");
+			if ((bool)transform3)
+			{
+				laserPartObj = transform3.gameObject;
+			}
+			if (!transform3)
+			{
+				transform3 = transform2.Find("mod_beam_green");
+				if ((bool)transform3)
+				{
+					laserPartObj = transform3.gameObject;
+				}
+			}
+			lightPartObj = transform2.Find("mod_beam_light").gameObject;
+			return;
+		}
+		lightPartObj = null;
+		lightBtn.gameObject.SetActive(false);
+	}
+
+	public Vector3 findBarrel()
+	{
+		for (int i = 0; i < weapon.transform.childCount; i++)
+		{
+			Transform transform = weapon.transform.GetChild(i).Find("explosionPoint");
+			if ((bool)transform && transform.gameObject.activeInHierarchy)
+			{
+				return transform.transform.position;
+			}
+		}
+		Transform transform2 = weapon.transform.Find("explDefault");
+		if ((bool)transform2 && transform2.gameObject.activeInHierarchy)
+		{
+			return transform2.transform.position;
+		}
+		return Vector3.zero;
+	}
+}
