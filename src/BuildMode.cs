@@ -90,7 +90,6 @@ public class BuildMode : MonoBehaviour
 		weaponNum = game.ui.chooseItem;
 		weapon = game.weaponList[weaponNum];
 		dataSave = PlayerPrefs.HasKey("data") ? LoadProgress() : FirstLaunchProgress(); //загрузка и первоначальные данные
-		ShowProgress();
 
 		camoPadTrans.gameObject.SetActive(false);
 		partPadTrans.gameObject.SetActive(false);
@@ -102,6 +101,7 @@ public class BuildMode : MonoBehaviour
 			item.transform.parent.gameObject.SetActive(false);
 		}
 		weapon.transform.parent.gameObject.SetActive(true);
+		ShowProgress();     // после включения оружия, иначе камуфляж не находит его CamoItem
 
 		if (weapon.magTrans != null)
 		{
@@ -170,7 +170,7 @@ public class BuildMode : MonoBehaviour
 
 	public void ShowPopup(int t)
 	{
-		disposableAds2.Clear();
+		disposableAds.Clear();
 
 		if (t != 1)
 		{
