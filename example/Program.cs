@@ -111,7 +111,8 @@ public class Host
                 Scrollbar s => " value " + s.value.ToString("0.##"),
                 Slider s => " value " + s.value.ToString("0.##"),
                 AudioSource => " playing",
-                Transform x when x.localEulerAngles != Vector3.zero => " rotation " + x.localEulerAngles,
+                ParticleSystem p when p.isPlaying => " playing",
+                Transform x => (x.localPosition != Vector3.zero ? " at " + x.localPosition : "") + (x.localEulerAngles != Vector3.zero ? " rotation " + x.localEulerAngles : ""),
                 _ => "",
             };
         }

@@ -353,7 +353,7 @@ public class Scene
 
         int k = 1 + i % 4;
         Part("mod_scope_0" + k, w.transform);
-        Part("mod_suppressor_0" + k, w.transform, "explosionPoint").Find("explosionPoint").localPosition = new Vector3(3, 0, 0);
+        Node("explosionPoint", Part("mod_suppressor_0" + k, w.transform)).localPosition = new Vector3(3, 0, 0);
         Part("mod_laser_0" + (1 + i % 2), w.transform, i % 2 == 0 ? "mod_beam_red" : "mod_beam_green");
         Part("mod_laser_0" + (3 + i % 2), w.transform, "mod_beam_light");
         Part("mod_grip_01", w.transform);
