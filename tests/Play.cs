@@ -22,7 +22,7 @@ public abstract class Play : IDisposable
         Environment.SetEnvironmentVariable("LANG", "en_US.UTF-8");
         Engine.Reset();
         PlayerPrefs.DeleteAll();
-        VPreferences.soundEnabled.Value = VPreferences.lightEnabled.Value = true;
+        VPreferences.soundEnabled.Value = VPreferences.lightEnabled.Value = VPreferences.vibrationEnabled.Value = true;
         Restart();
     }
 

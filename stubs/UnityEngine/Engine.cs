@@ -42,6 +42,7 @@ namespace UnityEngine
         public static void Frame(float dt = 1 / 60f)
         {
             Time.Advance(dt);
+            Sweep();    // what was destroyed since the last frame goes before any Start
             foreach (var c in live.OfType<MonoBehaviour>().ToList())
                 if (!c.started && ActiveAndEnabled(c))
                 {
@@ -55,12 +56,17 @@ namespace UnityEngine
                 invokes.Remove(call);
                 if (call.target) Send(call.target, call.method);
             }
+            Sweep();
+            Input.EndFrame();
+        }
+
+        static void Sweep()
+        {
             foreach (var d in destroys.Where(d => d.time <= Time.time).ToList())
             {
                 destroys.Remove(d);
                 DestroyNow(d.target);
             }
-            Input.EndFrame();
         }
 
         public static void Pause(bool paused)
