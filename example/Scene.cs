@@ -52,10 +52,10 @@ public class Scene
 
     static T Add<T>(string name, Transform parent, bool active = true) where T : Component => Node(name, parent, active).gameObject.AddComponent<T>();
 
-    static Image Img(string name, Transform parent, string sprite = null)
+    static Image Img(string name, Transform parent)
     {
         var image = Add<Image>(name, parent);
-        image.sprite = Art(sprite ?? name);
+        image.sprite = Art(name);
         return image;
     }
 
