@@ -93,10 +93,7 @@ public class BuildTests : Play
     [InlineData("mod_scope_01 mod_laser_01 mod_suppressor_01", "mod_scope_01 mod_laser_01 mod_suppressor_01")]
     public void PartSlotsAndConflicts(string clicks, string equipped)
     {
-        Choose(12);
-        Saved(12).lockPart.Clear();
-        Do("click parts");
-        Do(clicks.Split(' ').Select(x => "click " + x).ToArray());
+        Equip(12, clicks.Split(' '));
         Assert.Equal(equipped.Split(' '), Saved(12).equipPart);
     }
 

@@ -8,15 +8,6 @@ public class FireTests : Play
     Weapon W => S.game.weaponList[S.ui.chooseItem];
     int Ammo => S.fire.ammoCurrent.Value;
 
-    void Equip(int weapon, params string[] parts)
-    {
-        Choose(weapon);
-        Saved(weapon).lockPart.Clear();
-        Do("click parts");
-        Do(parts.Select(x => "click " + x).ToArray());
-        Do("click partBack", "wait 0.1");
-    }
-
     Rigidbody[] Casings => Object.FindObjectsOfType<Rigidbody>();
 
     [Fact]

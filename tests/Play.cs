@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UniRx;
 using UnityEngine;
@@ -45,6 +46,16 @@ public abstract class Play : IDisposable
     }
 
     protected void Choose(int weapon) => Do("click play", "wait 0.5", "click weapon" + weapon, "wait 0.5");
+
+    /// <summary>Chooses the weapon, opens all its parts and clicks the given ones in the part row, then closes the row.</summary>
+    protected void Equip(int weapon, params string[] parts)
+    {
+        Choose(weapon);
+        Saved(weapon).lockPart.Clear();
+        Do("click parts");
+        Do(parts.Select(x => "click " + x).ToArray());
+        Do("click partBack", "wait 0.1");
+    }
 
     protected static bool Active(string name) => GameObject.Find(name) != null;
 
