@@ -215,8 +215,8 @@ public class BuildMode : MonoBehaviour
 			else
 			{
 				game.rxPopupMoney.message2Text.text = "观看视频获取300金币?";
-				game.rxPopupMoney.okBtn2.gameObject.SetActive(true);
 			}
+			game.rxPopupMoney.okBtn2.gameObject.SetActive(true);
 		}
 		if (t == 2)
 		{

@@ -116,17 +116,24 @@ public class BuildTests : Play
     public void RewardPopupAddsCoinsOnceAndCoinsAreKept()
     {
         Choose(0);
+        // Under Russian, a too-few-coins popup hides OK; the reward popup after it shows OK again.
+        Environment.SetEnvironmentVariable("LANG", "ru_RU.UTF-8");
+        Do("click camos", "click camo6", "click moneyPopupClose", "click camoBack", "click coin");
+        Assert.True(Popup == "Посмотреть рекламу и получить 300 монет?" && Active("moneyPopupOk"));
+        Do("click moneyPopupOk");
+        Assert.Equal(300, S.game.COIN.Value);
+        Environment.SetEnvironmentVariable("LANG", "en_US.UTF-8");
         Do("click coin");
         Assert.Equal("观看视频获取300金币?", Popup);
         Do("click moneyPopupOk");
-        Assert.Equal(("300", 300), (S.build.coinText.text, PlayerPrefs.GetInt("coin")));
+        Assert.Equal(("600", 600), (S.build.coinText.text, PlayerPrefs.GetInt("coin")));
         Do("click coin", "click moneyPopupClose", "click coin", "click moneyPopupOk");
-        Assert.Equal(600, S.game.COIN.Value);
+        Assert.Equal(900, S.game.COIN.Value);
         Do("click camos", "click camo5", "click moneyPopupClose", "click coin", "click moneyPopupOk");
-        Assert.True(S.game.COIN.Value == 900 && Saved(0).lockCamo.Contains(5));
+        Assert.True(S.game.COIN.Value == 1200 && Saved(0).lockCamo.Contains(5));
         Restart();
         Choose(0);
-        Assert.Equal("900", S.build.coinText.text);
+        Assert.Equal("1200", S.build.coinText.text);
     }
 
     [Fact]
