@@ -108,8 +108,7 @@ public class Scene
     {
         Screen.dpi = 420;
         cam = Add<Camera>("camera", null);
-        prefabs = new GameObject("prefabs").transform;
-        prefabs.gameObject.SetActive(false);
+        prefabs = Node("prefabs", null, false);
 
         game = Add<Game>("Game", null);
         game.db = game.gameObject.AddComponent<DataBase>();
@@ -169,7 +168,7 @@ public class Scene
         Btn("gameBack", gameScreen, ui.btnBack);
         Btn("mode", gameScreen, ui.btnChangeMode);
         Btn("share", gameScreen, ui.btnShare);
-        gun = new GameObject("gun").transform;
+        gun = Node("gun", null);
         CreateBuildMode(gameScreen);
         CreateFireMode(gameScreen);
         for (int i = 0; i < Weapons; i++) game.weaponList.Add(CreateWeapon(i));
@@ -216,18 +215,15 @@ public class Scene
         build.coinText = Txt("coinText", Btn("coin", gameScreen, () => build.ShowPopup(1)).transform, "0");
         build.startSetPartList.Add(new Weapon.SetPart { namePart = DataBase.partWeapon.mod_stock });
 
-        build.downBtnPadObj = new GameObject("downPad");
-        build.downBtnPadObj.transform.SetParent(build.transform);
+        build.downBtnPadObj = Node("downPad", build.transform).gameObject;
         Btn("parts", build.downBtnPadObj.transform, build.partShowBtn);
         Btn("camos", build.downBtnPadObj.transform, build.camoShowBtn);
-        build.leftBtnPadObj = new GameObject("leftPad");
-        build.leftBtnPadObj.transform.SetParent(build.transform);
+        build.leftBtnPadObj = Node("leftPad", build.transform).gameObject;
         VBtn("flip", build.leftBtnPadObj.transform, 2, true);
         Img("lock", VBtn("slow", build.leftBtnPadObj.transform, 3, false).transform);
 
         build.camoPadTrans = Node("camoPad", build.transform, false);
-        build.contentCamoTrans = new GameObject("camoContent").transform;
-        build.contentCamoTrans.SetParent(build.camoPadTrans);
+        build.contentCamoTrans = Node("camoContent", build.camoPadTrans);
         for (int i = 0; i < Camos; i++)
         {
             int n = i;
@@ -243,8 +239,7 @@ public class Scene
         Btn("camoBack", build.camoPadTrans, build.backCamoBtn);
 
         build.partPadTrans = Node("partPad", build.transform, false);
-        build.partContentPadTrans = build.contentPartTrans = new GameObject("partContent").transform;
-        build.contentPartTrans.SetParent(build.partPadTrans);
+        build.partContentPadTrans = build.contentPartTrans = Node("partContent", build.partPadTrans);
         build.scrollPart = Add<Scrollbar>("partScroll", build.partPadTrans);
         build.scrollPart.onValueChanged.AddListener(_ => build.changeScroll(1));
         build.leftPartBtn = Arrow("partLeft", build.partPadTrans, () => build.btnLeft(1), 0);

@@ -85,6 +85,12 @@ namespace DG.Tweening
             return k => set(new Vector3(Mathf.LerpAngle(from.x, to.x, k), Mathf.LerpAngle(from.y, to.y, k), Mathf.LerpAngle(from.z, to.z, k)));
         };
 
+        static Func<Action<float>> Lerp(Func<float> get, Action<float> set, float to) => () =>
+        {
+            float from = get();
+            return k => set(Mathf.Lerp(from, to, k));
+        };
+
         public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration) => Move(t, duration, _ => endValue);
         public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration) => Move(t, duration, p => new Vector3(endValue, p.y, p.z));
         public static Tweener DOLocalMoveY(this Transform t, float endValue, float duration) => Move(t, duration, p => new Vector3(p.x, endValue, p.z));
@@ -96,18 +102,10 @@ namespace DG.Tweening
             To(t, duration, Turn(() => t.eulerAngles, v => t.eulerAngles = v, endValue));
 
         public static Tweener DOFade(this CanvasGroup g, float endValue, float duration) =>
-            To(g, duration, () =>
-            {
-                float from = g.alpha;
-                return k => g.alpha = Mathf.Lerp(from, endValue, k);
-            });
+            To(g, duration, Lerp(() => g.alpha, v => g.alpha = v, endValue));
 
         public static Tweener DOOrthoSize(this Camera c, float endValue, float duration) =>
-            To(c, duration, () =>
-            {
-                float from = c.orthographicSize;
-                return k => c.orthographicSize = Mathf.Lerp(from, endValue, k);
-            });
+            To(c, duration, Lerp(() => c.orthographicSize, v => c.orthographicSize = v, endValue));
     }
 
     public static class TweenSettingsExtensions
