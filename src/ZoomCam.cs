@@ -62,12 +62,13 @@ public class ZoomCam : MonoBehaviour
             .AddTo(dis);
         
         // Handles finger 0 and runs only during a multi-touch; finger 1 has a mirror handler
-        // below. A zero old position means there is no previous sample yet.
+        // below. A zero old position means there is no previous sample yet; the distance is compared
+        // only once both fingers have one, so a finger that has not moved yet gives no stale sample.
         game.fireMode.screenBtn.OnDragAsObservable().Where(x => x.pointerId == 0 && Input.touchCount >= 2).Subscribe(x =>
         {
             currentPosV2[0] = x.position;
 
-            if (oldPosV2[0] != Vector2.zero)
+            if (oldPosV2[0] != Vector2.zero && oldPosV2[1] != Vector2.zero)
             {
                 if (Vector2.Distance(currentPosV2[0], currentPosV2[1]) > Vector2.Distance(oldPosV2[0], oldPosV2[1]))
                 {
@@ -88,7 +89,7 @@ public class ZoomCam : MonoBehaviour
         {
             currentPosV2[1] = x.position;
 
-            if (oldPosV2[1] != Vector2.zero)
+            if (oldPosV2[0] != Vector2.zero && oldPosV2[1] != Vector2.zero)
             {
                 if (Vector2.Distance(currentPosV2[0], currentPosV2[1]) > Vector2.Distance(oldPosV2[0], oldPosV2[1]))
                 {

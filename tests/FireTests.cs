@@ -1,6 +1,7 @@
 // Jobs 18-22: fire mode and zoom.
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 public class FireTests : Play
@@ -198,6 +199,13 @@ public class FireTests : Play
         Assert.Equal(12, S.cam.orthographicSize);
         Do("pinch 100 140", "wait 0.2");
         Assert.Equal((8f, 8f), (S.cam.orthographicSize, S.zoom.zoomSlider.value));
+        // A new pinch where finger 0 moves twice before finger 1 moves: no zoom yet.
+        Input.touchCount = 2;
+        foreach (var x in new[] { 100f, 90f })
+            ExecuteEvents.Execute<IDragHandler>(S.fire.screenBtn.gameObject, new PointerEventData { pointerId = 0, position = new Vector2(x, 100) }, (h, e) => h.OnDrag((PointerEventData)e));
+        Input.touchCount = 0;
+        Do("wait 0.2");
+        Assert.Equal(8, S.cam.orthographicSize);
         Do("pinch 100 20", "wait 0.2");
         Assert.Equal(13, S.cam.orthographicSize);
         Do("click mode", "click mode", "click mode", "wait 0.2");
