@@ -222,7 +222,7 @@ public class UI : MonoBehaviour {
 
       if (chooseCanvasGroup.gameObject.activeSelf) {
         if (!game.rxPopup.gameObject.activeSelf) {
-          changeScreen(menuCanvasGroup, chooseCanvasGroup, 1);
+          btnBack2();
         } else if (game.rxPopup.gameObject.activeSelf) {
           game.rxPopup.OnClosePopupButton();
         }
@@ -234,7 +234,7 @@ public class UI : MonoBehaviour {
         } else if (game.rxPopup.gameObject.activeSelf) {
           game.rxPopup.OnClosePopupButton();
         } else {
-          changeScreen(menuCanvasGroup, gameCanvasGroup, 1);
+          btnBack();
         }
       }
     }

@@ -1,5 +1,6 @@
 // Jobs 1-10: the menu, the chooser and the game screen.
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -102,6 +103,7 @@ public class MenuTests : Play
         Assert.True(Active("chooser") && !Active("popup"));
         Do("key escape", "wait 0.5");
         Assert.True(Active("menu") && !Active("chooser"));
+        Assert.Equal("Constant.changeState 1", Out.Split('\n').Last(l => l.StartsWith("Constant.changeState")).Trim());
 
         Choose(0);
         Do("click coin", "key escape");
@@ -111,6 +113,7 @@ public class MenuTests : Play
         Assert.True(!Active("popup") && Active("game"));
         Do("key escape", "wait 0.5");
         Assert.True(Active("menu") && !Active("game"));
+        Assert.Equal("Constant.changeState 1", Out.Split('\n').Last(l => l.StartsWith("Constant.changeState")).Trim());
         Assert.False(Application.quitting);
         Do("key escape");
         Assert.True(Application.quitting);
