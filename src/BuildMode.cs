@@ -412,7 +412,7 @@ public class BuildMode : MonoBehaviour
 				dataSave.weaponDataList[weaponNum].equipPart.Clear();
 				ShowProgress();
 				game.ui.clickPartSnd.Play();
-			}).AddTo(this);
+			}).AddTo(_itemObj);
 
 			_item.name = "mod_stock";
 
@@ -480,7 +480,7 @@ public class BuildMode : MonoBehaviour
 					ShowPopup(2);
 				}
 
-			}).AddTo(this);
+			}).AddTo(_itemObj);
 
 			_item.selectedImage.enabled = false;
 
