@@ -90,7 +90,7 @@ public class VLab : MonoBehaviour
         {
             // Range with int arguments excludes the upper bound, so newPos is always a valid
             // index.
-            int newPos = UnityEngine.Random.Range(0, list.Count);
+            int newPos = UnityEngine.Random.Range(i, list.Count);
             var tmp = list[i];
             list[i] = list[newPos];
             list[newPos] = tmp;
