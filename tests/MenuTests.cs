@@ -97,13 +97,15 @@ public class MenuTests : Play
     [Fact]
     public void EscapeOnEachScreen()
     {
+        string LastState() => Out.Split('\n').Last(l => l.StartsWith("Constant.changeState")).Trim();
+
         Do("click play", "wait 0.5");
         S.game.rxPopup.gameObject.SetActive(true);
         Do("key escape", "wait 0.5");
         Assert.True(Active("chooser") && !Active("popup"));
         Do("key escape", "wait 0.5");
         Assert.True(Active("menu") && !Active("chooser"));
-        Assert.Equal("Constant.changeState 1", Out.Split('\n').Last(l => l.StartsWith("Constant.changeState")).Trim());
+        Assert.Equal("Constant.changeState 1", LastState());
 
         Choose(0);
         Do("click coin", "key escape");
@@ -113,7 +115,7 @@ public class MenuTests : Play
         Assert.True(!Active("popup") && Active("game"));
         Do("key escape", "wait 0.5");
         Assert.True(Active("menu") && !Active("game"));
-        Assert.Equal("Constant.changeState 1", Out.Split('\n').Last(l => l.StartsWith("Constant.changeState")).Trim());
+        Assert.Equal("Constant.changeState 1", LastState());
         Assert.False(Application.quitting);
         Do("key escape");
         Assert.True(Application.quitting);
