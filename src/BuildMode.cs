@@ -184,7 +184,7 @@ public class BuildMode : MonoBehaviour
 				else
 				{
 					game.rxPopupMoney.message2Text.text = "Для покупки элемента не хватает " + (selectedCast - Game.instance.COIN.Value) + ".\nПосмотреть рекламу и получить 300 монет?";
-					game.rxPopupMoney.okBtn2.gameObject.SetActive(false);
+					game.rxPopupMoney.okBtn2.gameObject.SetActive(true);
 				}
 			}
 			else if (Game.instance.COIN.Value >= selectedCast)

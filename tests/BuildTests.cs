@@ -55,6 +55,8 @@ public class BuildTests : Play
         Environment.SetEnvironmentVariable("LANG", "ru_RU.UTF-8");
         Do("click camo6");
         Assert.Equal("Для покупки элемента не хватает 400.\nПосмотреть рекламу и получить 300 монет?", Popup);
+        Do("click moneyPopupOk");
+        Assert.Equal(400, S.game.COIN.Value);
     }
 
     [Fact]
@@ -116,9 +118,10 @@ public class BuildTests : Play
     public void RewardPopupAddsCoinsOnceAndCoinsAreKept()
     {
         Choose(0);
-        // Under Russian, a too-few-coins popup hides OK; the reward popup after it shows OK again.
+        // A too-few-coins popup hides OK; the Russian reward popup after it shows OK again.
+        Do("click camos", "click camo6", "click moneyPopupClose", "click camoBack");
         Environment.SetEnvironmentVariable("LANG", "ru_RU.UTF-8");
-        Do("click camos", "click camo6", "click moneyPopupClose", "click camoBack", "click coin");
+        Do("click coin");
         Assert.True(Popup == "Посмотреть рекламу и получить 300 монет?" && Active("moneyPopupOk"));
         Do("click moneyPopupOk");
         Assert.Equal(300, S.game.COIN.Value);
