@@ -98,8 +98,7 @@ public class FireMode : MonoBehaviour
 	private void OnDisable()
 	{
 		disposable.Clear();
-		AudioSource[] array = Object.FindObjectsOfType<AudioSource>();
-		foreach (AudioSource audioSource in array)
+		foreach (AudioSource audioSource in Object.FindObjectsOfType<AudioSource>())
 		{
 			if (audioSource != game.ui.clickBackSnd)
 			{
@@ -139,12 +138,12 @@ public class FireMode : MonoBehaviour
 		{
 			type = weaponType.rifle;
 		}
-		foreach (Weapon weapon in game.weaponList)
+		foreach (Weapon item in game.weaponList)
 		{
-			weapon.transform.parent.gameObject.SetActive(false);
+			item.transform.parent.gameObject.SetActive(false);
 		}
 		weapon.transform.parent.gameObject.SetActive(true);
-		if ((bool)weapon.magTrans)
+		if (weapon.magTrans)
 		{
 			weapon.magTrans.localPosition = weapon.startMagPosition;
 		}
@@ -183,7 +182,7 @@ public class FireMode : MonoBehaviour
 		isLight.Subscribe(delegate(bool b)
 		{
 			lightBtn.image.sprite = lightSprite[(!b) ? 0 : 1];
-			if ((bool)lightPartObj)
+			if (lightPartObj)
 			{
 				lightPartObj.SetActive(b);
 			}
@@ -191,7 +190,7 @@ public class FireMode : MonoBehaviour
 		isLaser.Subscribe(delegate(bool b)
 		{
 			laserBtn.image.sprite = laserSprite[(!b) ? 0 : 1];
-			if ((bool)laserPartObj)
+			if (laserPartObj)
 			{
 				laserPartObj.SetActive(b);
 			}
@@ -324,7 +323,7 @@ public class FireMode : MonoBehaviour
 		}
 		else
 		{
-			weapon.barRect.DOLocalMoveY(weapon.barOffset * (float)(weapon.ammo - ammoCurrent.Value), 0.15f);
+			weapon.barRect.DOLocalMoveY(weapon.barOffset * (weapon.ammo - ammoCurrent.Value), 0.15f);
 		}
 		weapon.particle.Stop();
 		weapon.particle.Play();
@@ -349,7 +348,7 @@ public class FireMode : MonoBehaviour
 			weapon.shotSndList[Random.Range(0, 2)].Play();
 			Observable.Timer(TimeSpan.FromSeconds(weapon.timeShot / 2f)).Subscribe(delegate
 			{
-				if (ammoCurrent.Value != 0 && (bool)weapon.pumpSnd)
+				if (ammoCurrent.Value != 0 && weapon.pumpSnd)
 				{
 					weapon.pumpSnd.Play();
 					weapon.pumpTrans.DOLocalMove(weapon.endPumpPosition, 0.1f).OnComplete(delegate
@@ -373,7 +372,7 @@ public class FireMode : MonoBehaviour
 		if (type == weaponType.pistol || type == weaponType.snip || type == weaponType.revolver || type == weaponType.auto)
 		{
 			weapon.magoutSnd.Play();
-			if ((bool)weapon.magTrans)
+			if (weapon.magTrans)
 			{
 				weapon.magTrans.DOLocalMove(weapon.endMagPosition, 0.2f);
 			}
@@ -397,7 +396,7 @@ public class FireMode : MonoBehaviour
 			}).AddTo(disposable);
 			Observable.Timer(TimeSpan.FromSeconds(0.8f)).Subscribe(delegate
 			{
-				if ((bool)weapon.maginSnd)
+				if (weapon.maginSnd)
 				{
 					weapon.maginSnd.Play();
 				}
@@ -415,7 +414,7 @@ public class FireMode : MonoBehaviour
 			}).AddTo(disposable);
 			Observable.Timer(TimeSpan.FromSeconds(1.3f)).Subscribe(delegate
 			{
-				if ((bool)weapon.sliderSnd)
+				if (weapon.sliderSnd)
 				{
 					weapon.sliderSnd.Play();
 				}
@@ -425,7 +424,7 @@ public class FireMode : MonoBehaviour
 		}
 		else if (type == weaponType.rifle)
 		{
-			if ((bool)weapon.reloadSnd)
+			if (weapon.reloadSnd)
 			{
 				weapon.reloadSnd.Play();
 			}
@@ -437,7 +436,7 @@ public class FireMode : MonoBehaviour
 					ammoCurrent.Value++;
 				})
 				.AddTo(disposable);
-			Observable.Timer(TimeSpan.FromSeconds(1.2f + 0.15f * (float)(weapon.ammo - ammoCurrent.Value))).Subscribe(delegate
+			Observable.Timer(TimeSpan.FromSeconds(1.2f + 0.15f * (weapon.ammo - ammoCurrent.Value))).Subscribe(delegate
 			{
 				isReady = true;
 				reloadBtn.interactable = true;
@@ -447,7 +446,7 @@ public class FireMode : MonoBehaviour
 		{
 			Observable.Timer(TimeSpan.FromSeconds(1.3f)).Subscribe(delegate
 			{
-				if ((bool)weapon.reloadSnd)
+				if (weapon.reloadSnd)
 				{
 					weapon.reloadSnd.Play();
 				}
@@ -467,8 +466,7 @@ public class FireMode : MonoBehaviour
 		launcherSound.Play();
 		isReadyLaunch = false;
 		game.COIN.Value += 5;
-		ParticleSystem[] componentsInChildren = launcherPartObj.GetComponentsInChildren<ParticleSystem>();
-		foreach (ParticleSystem particleSystem in componentsInChildren)
+		foreach (ParticleSystem particleSystem in launcherPartObj.GetComponentsInChildren<ParticleSystem>())
 		{
 			particleSystem.Stop();
 			particleSystem.Play();
@@ -504,8 +502,8 @@ public class FireMode : MonoBehaviour
 	{
 		for (int i = 1; i < 5; i++)
 		{
-			Transform transform = weapon.transform.Find("mod_suppressor_0" + i);
-			if ((bool)transform && transform.gameObject.activeSelf)
+			Transform suppressor = weapon.transform.Find("mod_suppressor_0" + i);
+			if (suppressor && suppressor.gameObject.activeSelf)
 			{
 				isSilencer = true;
 				numSuppressor = i - 1;
@@ -519,8 +517,8 @@ public class FireMode : MonoBehaviour
 	{
 		for (int i = 1; i < 5; i++)
 		{
-			GameObject gameObject = game.buildMode.VFindGameObject(weapon.transform, "mod_scope_0" + i);
-			if ((bool)gameObject && gameObject.gameObject.activeSelf)
+			GameObject scope = game.buildMode.VFindGameObject(weapon.transform, "mod_scope_0" + i);
+			if (scope && scope.activeSelf)
 			{
 				isScope = true;
 				return;
@@ -531,11 +529,11 @@ public class FireMode : MonoBehaviour
 
 	public void checkLauncher()
 	{
-		GameObject gameObject = game.buildMode.VFindGameObject(weapon.transform, "mod_launcher_01");
-		if ((bool)gameObject && gameObject.gameObject.activeSelf)
+		GameObject launcher = game.buildMode.VFindGameObject(weapon.transform, "mod_launcher_01");
+		if (launcher && launcher.activeSelf)
 		{
 			isLauncher = true;
-			launcherPartObj = gameObject;
+			launcherPartObj = launcher;
 		}
 		else
 		{
@@ -546,88 +544,88 @@ public class FireMode : MonoBehaviour
 
 	public void bulletUp(Transform trans)
 	{
-		GameObject gameObject = Object.Instantiate(bulletPrefab);
-		gameObject.transform.localScale = Vector3.one;
-		gameObject.transform.position = trans.position;
-		gameObject.transform.rotation = trans.rotation;
-		Rigidbody component = gameObject.GetComponent<Rigidbody>();
-		Transform transform = null;
+		GameObject bullet = Object.Instantiate(bulletPrefab);
+		bullet.transform.localScale = Vector3.one;
+		bullet.transform.position = trans.position;
+		bullet.transform.rotation = trans.rotation;
+		Rigidbody body = bullet.GetComponent<Rigidbody>();
+		Transform shell = null;
 		if (type == weaponType.pistol || type == weaponType.revolver)
 		{
-			transform = gameObject.transform.Find("h");
+			shell = bullet.transform.Find("h");
 		}
 		if (type == weaponType.auto || type == weaponType.snip)
 		{
-			transform = gameObject.transform.Find("r");
+			shell = bullet.transform.Find("r");
 		}
 		if (type == weaponType.rifle)
 		{
-			transform = gameObject.transform.Find("s");
+			shell = bullet.transform.Find("s");
 		}
-		if ((bool)transform)
+		if (shell)
 		{
-			transform.gameObject.SetActive(true);
+			shell.gameObject.SetActive(true);
 		}
-		Vector3 force = gameObject.transform.up * Random.Range(-10f, -5f) + gameObject.transform.right * Random.Range(-10f, -5f) + gameObject.transform.forward * Random.Range(-3f, 0f);
+		Vector3 force = bullet.transform.up * Random.Range(-10f, -5f) + bullet.transform.right * Random.Range(-10f, -5f) + bullet.transform.forward * Random.Range(-3f, 0f);
 		if (type == weaponType.pistol)
 		{
-			force = gameObject.transform.up * Random.Range(40f, 50f) + gameObject.transform.right * Random.Range(-5f, 5f) + gameObject.transform.forward * Random.Range(-5f, 0f);
+			force = bullet.transform.up * Random.Range(40f, 50f) + bullet.transform.right * Random.Range(-5f, 5f) + bullet.transform.forward * Random.Range(-5f, 0f);
 		}
 		if (type == weaponType.revolver)
 		{
-			force = gameObject.transform.up * Random.Range(-5f, -0f) + gameObject.transform.right * Random.Range(-10f, -5f) + gameObject.transform.forward * Random.Range(-5f, 0f);
+			force = bullet.transform.up * Random.Range(-5f, -0f) + bullet.transform.right * Random.Range(-10f, -5f) + bullet.transform.forward * Random.Range(-5f, 0f);
 		}
 		Vector3 torque = Vector3.up * Random.Range(-5f, 5f) + Vector3.back * Random.Range(-5f, 5f) + Vector3.right * Random.Range(-5f, 5f);
-		component.AddForce(force, ForceMode.Impulse);
-		component.AddTorque(torque, ForceMode.Impulse);
-		Object.Destroy(gameObject, 2.5f);
+		body.AddForce(force, ForceMode.Impulse);
+		body.AddTorque(torque, ForceMode.Impulse);
+		Object.Destroy(bullet, 2.5f);
 	}
 
 	public void checkLaser()
 	{
 		for (int i = 1; i < 3; i++)
 		{
-			GameObject gameObject = game.buildMode.VFindGameObject(weapon.transform, "mod_laser_0" + i);
-			Transform transform = ((!gameObject) ? null : gameObject.transform);
-			if ((bool)transform && transform.gameObject.activeSelf)
+			GameObject laserObj = game.buildMode.VFindGameObject(weapon.transform, "mod_laser_0" + i);
+			Transform laser = laserObj ? laserObj.transform : null;
+			if (laser && laser.gameObject.activeSelf)
 			{
 				laserBtn.gameObject.SetActive(true);
 				lightBtn.gameObject.SetActive(true);
-				Transform transform2 = transform.Find("mod_beam_red");
-				if ((bool)transform2)
+				Transform beam = laser.Find("mod_beam_red");
+				if (beam)
 				{
-					laserPartObj = transform2.gameObject;
+					laserPartObj = beam.gameObject;
 				}
-				if (!transform2)
+				if (!beam)
 				{
-					transform2 = transform.Find("mod_beam_green");
-					if ((bool)transform2)
+					beam = laser.Find("mod_beam_green");
+					if (beam)
 					{
-						laserPartObj = transform2.gameObject;
+						laserPartObj = beam.gameObject;
 					}
 				}
 				return;
 			}
 		}
-		Transform transform3 = weapon.transform.Find("mod_grip_04");
-		if ((bool)transform3 && transform3.gameObject.activeSelf)
+		Transform grip = weapon.transform.Find("mod_grip_04");
+		if (grip && grip.gameObject.activeSelf)
 		{
 			laserBtn.gameObject.SetActive(true);
 			lightBtn.gameObject.SetActive(true);
-			Transform transform4 = transform3.Find("mod_beam_red");
-			if ((bool)transform4)
+			Transform gripBeam = grip.Find("mod_beam_red");
+			if (gripBeam)
 			{
-				laserPartObj = transform4.gameObject;
+				laserPartObj = gripBeam.gameObject;
 			}
-			if (!transform4)
+			if (!gripBeam)
 			{
-				transform4 = transform3.Find("mod_beam_green");
-				if ((bool)transform4)
+				gripBeam = grip.Find("mod_beam_green");
+				if (gripBeam)
 				{
-					laserPartObj = transform4.gameObject;
+					laserPartObj = gripBeam.gameObject;
 				}
 			}
-			lightPartObj = transform3.Find("mod_beam_light").gameObject;
+			lightPartObj = grip.Find("mod_beam_light").gameObject;
 			return;
 		}
 		laserPartObj = null;
@@ -638,34 +636,34 @@ public class FireMode : MonoBehaviour
 	{
 		for (int i = 3; i < 5; i++)
 		{
-			GameObject gameObject = game.buildMode.VFindGameObject(weapon.transform, "mod_laser_0" + i);
-			Transform transform = ((!gameObject) ? null : gameObject.transform);
-			if ((bool)transform && transform.gameObject.activeSelf)
+			GameObject laserObj = game.buildMode.VFindGameObject(weapon.transform, "mod_laser_0" + i);
+			Transform laser = laserObj ? laserObj.transform : null;
+			if (laser && laser.gameObject.activeSelf)
 			{
 				lightBtn.gameObject.SetActive(true);
-				lightPartObj = transform.Find("mod_beam_light").gameObject;
+				lightPartObj = laser.Find("mod_beam_light").gameObject;
 				return;
 			}
 		}
-		Transform transform2 = weapon.transform.Find("mod_grip_04");
-		if ((bool)transform2 && transform2.gameObject.activeSelf)
+		Transform grip = weapon.transform.Find("mod_grip_04");
+		if (grip && grip.gameObject.activeSelf)
 		{
 			laserBtn.gameObject.SetActive(true);
 			lightBtn.gameObject.SetActive(true);
-			Transform transform3 = transform2.Find("mod_beam_red");
-			if ((bool)transform3)
+			Transform gripBeam = grip.Find("mod_beam_red");
+			if (gripBeam)
 			{
-				laserPartObj = transform3.gameObject;
+				laserPartObj = gripBeam.gameObject;
 			}
-			if (!transform3)
+			if (!gripBeam)
 			{
-				transform3 = transform2.Find("mod_beam_green");
-				if ((bool)transform3)
+				gripBeam = grip.Find("mod_beam_green");
+				if (gripBeam)
 				{
-					laserPartObj = transform3.gameObject;
+					laserPartObj = gripBeam.gameObject;
 				}
 			}
-			lightPartObj = transform2.Find("mod_beam_light").gameObject;
+			lightPartObj = grip.Find("mod_beam_light").gameObject;
 			return;
 		}
 		lightPartObj = null;
@@ -676,16 +674,16 @@ public class FireMode : MonoBehaviour
 	{
 		for (int i = 0; i < weapon.transform.childCount; i++)
 		{
-			Transform transform = weapon.transform.GetChild(i).Find("explosionPoint");
-			if ((bool)transform && transform.gameObject.activeInHierarchy)
+			Transform point = weapon.transform.GetChild(i).Find("explosionPoint");
+			if (point && point.gameObject.activeInHierarchy)
 			{
-				return transform.transform.position;
+				return point.position;
 			}
 		}
-		Transform transform2 = weapon.transform.Find("explDefault");
-		if ((bool)transform2 && transform2.gameObject.activeInHierarchy)
+		Transform defaultPoint = weapon.transform.Find("explDefault");
+		if (defaultPoint && defaultPoint.gameObject.activeInHierarchy)
 		{
-			return transform2.transform.position;
+			return defaultPoint.position;
 		}
 		return Vector3.zero;
 	}
