@@ -168,35 +168,35 @@ public class FireMode : MonoBehaviour
 
 	private void Start()
 	{
-		ammoCurrent.Subscribe(delegate(int i)
+		ammoCurrent.Subscribe(i =>
 		{
 			ammoText.text = i.ToString();
 			if (i <= 0)
 			{
-				Observable.Timer(TimeSpan.FromSeconds(0.1f)).Subscribe(delegate
+				Observable.Timer(TimeSpan.FromSeconds(0.1f)).Subscribe(_ =>
 				{
 					btnReload();
 				});
 			}
 		}).AddTo(this);
-		isLight.Subscribe(delegate(bool b)
+		isLight.Subscribe(b =>
 		{
-			lightBtn.image.sprite = lightSprite[(!b) ? 0 : 1];
+			lightBtn.image.sprite = lightSprite[b ? 1 : 0];
 			if (lightPartObj)
 			{
 				lightPartObj.SetActive(b);
 			}
 		}).AddTo(this);
-		isLaser.Subscribe(delegate(bool b)
+		isLaser.Subscribe(b =>
 		{
-			laserBtn.image.sprite = laserSprite[(!b) ? 0 : 1];
+			laserBtn.image.sprite = laserSprite[b ? 1 : 0];
 			if (laserPartObj)
 			{
 				laserPartObj.SetActive(b);
 			}
 		}).AddTo(this);
-		this.ObserveEveryValueChanged((FireMode f) => f.laserPartObj).Skip(1).Pairwise()
-			.Subscribe(delegate(Pair<GameObject> g)
+		this.ObserveEveryValueChanged(f => f.laserPartObj).Skip(1).Pairwise()
+			.Subscribe(g =>
 			{
 				if (g.Previous != null)
 				{
@@ -211,7 +211,7 @@ public class FireMode : MonoBehaviour
 
 	public void btnDownShot()
 	{
-		Observable.Timer(TimeSpan.FromSeconds(0.1f)).Subscribe(delegate
+		Observable.Timer(TimeSpan.FromSeconds(0.1f)).Subscribe(_ =>
 		{
 			if (Input.touchCount > 1)
 			{
@@ -229,8 +229,8 @@ public class FireMode : MonoBehaviour
 				disposable2.Clear();
 				isPressedScreenBtn = true;
 				Observable.Interval(TimeSpan.FromSeconds(weapon.timeShot)).StartWith(0L)
-					.TakeWhile((long _) => isPressedScreenBtn)
-					.Subscribe(delegate
+					.TakeWhile(__ => isPressedScreenBtn)
+					.Subscribe(__ =>
 					{
 						Shot();
 					})
@@ -241,7 +241,7 @@ public class FireMode : MonoBehaviour
 
 	public void btnUpShot()
 	{
-		Observable.Timer(TimeSpan.FromSeconds(0.1f)).Subscribe(delegate
+		Observable.Timer(TimeSpan.FromSeconds(0.1f)).Subscribe(_ =>
 		{
 			isPressedScreenBtn = false;
 		}).AddTo(disposable);
@@ -273,46 +273,46 @@ public class FireMode : MonoBehaviour
 		}
 		if (type == weaponType.pistol || type == weaponType.snip || type == weaponType.rifle || type == weaponType.revolver || type == weaponType.gran)
 		{
-			weapon.transform.parent.transform.DOLocalMove(weapon.endRecoilPosition, 0.1f).OnComplete(delegate
+			weapon.transform.parent.transform.DOLocalMove(weapon.endRecoilPosition, 0.1f).OnComplete(() =>
 			{
 				weapon.transform.parent.transform.DOLocalMove(weapon.startRecoilPosition, 0.2f);
 			});
-			weapon.transform.parent.transform.DOLocalRotate(weapon.endRecoilAngle, 0.1f).OnComplete(delegate
+			weapon.transform.parent.transform.DOLocalRotate(weapon.endRecoilAngle, 0.1f).OnComplete(() =>
 			{
 				weapon.transform.parent.transform.DOLocalRotate(weapon.startRecoilAngle, 0.2f);
 			});
-			weapon.triggerTrans.DOLocalMove(weapon.endTriggerPosition, 0.15f).OnComplete(delegate
+			weapon.triggerTrans.DOLocalMove(weapon.endTriggerPosition, 0.15f).OnComplete(() =>
 			{
 				weapon.triggerTrans.DOLocalMove(weapon.startTriggerPosition, 0.15f);
 			});
-			weapon.triggerTrans.DOLocalRotate(weapon.endTriggerAngle, 0.15f).OnComplete(delegate
+			weapon.triggerTrans.DOLocalRotate(weapon.endTriggerAngle, 0.15f).OnComplete(() =>
 			{
 				weapon.triggerTrans.DOLocalRotate(weapon.startTriggerAngle, 0.15f);
 			});
-			weapon.sliderTrans.DOLocalMove(weapon.endSliderPosition, 0.075f).OnComplete(delegate
+			weapon.sliderTrans.DOLocalMove(weapon.endSliderPosition, 0.075f).OnComplete(() =>
 			{
 				weapon.sliderTrans.DOLocalMove(weapon.startSliderPosition, 0.075f);
 			});
 		}
 		if (type == weaponType.auto)
 		{
-			weapon.transform.parent.transform.DOLocalMove(weapon.endRecoilPosition, 0.075f).OnComplete(delegate
+			weapon.transform.parent.transform.DOLocalMove(weapon.endRecoilPosition, 0.075f).OnComplete(() =>
 			{
 				weapon.transform.parent.transform.DOLocalMove(weapon.startRecoilPosition, 0.075f);
 			});
-			weapon.transform.parent.transform.DOLocalRotate(weapon.endRecoilAngle, 0.075f).OnComplete(delegate
+			weapon.transform.parent.transform.DOLocalRotate(weapon.endRecoilAngle, 0.075f).OnComplete(() =>
 			{
 				weapon.transform.parent.transform.DOLocalRotate(weapon.startRecoilAngle, 0.075f);
 			});
-			weapon.triggerTrans.DOLocalMove(weapon.endTriggerPosition, 0.15f).OnComplete(delegate
+			weapon.triggerTrans.DOLocalMove(weapon.endTriggerPosition, 0.15f).OnComplete(() =>
 			{
 				weapon.triggerTrans.DOLocalMove(weapon.startTriggerPosition, 0.15f);
 			});
-			weapon.triggerTrans.DOLocalRotate(weapon.endTriggerAngle, 0.15f).OnComplete(delegate
+			weapon.triggerTrans.DOLocalRotate(weapon.endTriggerAngle, 0.15f).OnComplete(() =>
 			{
 				weapon.triggerTrans.DOLocalRotate(weapon.startTriggerAngle, 0.15f);
 			});
-			weapon.sliderTrans.DOLocalMove(weapon.endSliderPosition, 0.05f).OnComplete(delegate
+			weapon.sliderTrans.DOLocalMove(weapon.endSliderPosition, 0.05f).OnComplete(() =>
 			{
 				weapon.sliderTrans.DOLocalMove(weapon.startSliderPosition, 0.05f);
 			});
@@ -346,19 +346,19 @@ public class FireMode : MonoBehaviour
 		else
 		{
 			weapon.shotSndList[Random.Range(0, 2)].Play();
-			Observable.Timer(TimeSpan.FromSeconds(weapon.timeShot / 2f)).Subscribe(delegate
+			Observable.Timer(TimeSpan.FromSeconds(weapon.timeShot / 2f)).Subscribe(_ =>
 			{
 				if (ammoCurrent.Value != 0 && weapon.pumpSnd)
 				{
 					weapon.pumpSnd.Play();
-					weapon.pumpTrans.DOLocalMove(weapon.endPumpPosition, 0.1f).OnComplete(delegate
+					weapon.pumpTrans.DOLocalMove(weapon.endPumpPosition, 0.1f).OnComplete(() =>
 					{
 						weapon.pumpTrans.DOLocalMove(weapon.startPumpPosition, 0.1f);
 					});
 				}
 			});
 		}
-		Observable.Timer(TimeSpan.FromSeconds(weapon.timeShot)).Subscribe(delegate
+		Observable.Timer(TimeSpan.FromSeconds(weapon.timeShot)).Subscribe(_ =>
 		{
 			isCanShot = true;
 		});
@@ -389,12 +389,12 @@ public class FireMode : MonoBehaviour
 					bulletUp(weapon.bulletPlaceTrans);
 				}
 			}
-			Observable.Timer(TimeSpan.FromSeconds(0.4f)).Subscribe(delegate
+			Observable.Timer(TimeSpan.FromSeconds(0.4f)).Subscribe(_ =>
 			{
 				ammoCurrent.Value = weapon.ammo;
 				weapon.magTrans.DOLocalMove(weapon.startMagPosition, 0.4f).SetEase(Ease.Linear);
 			}).AddTo(disposable);
-			Observable.Timer(TimeSpan.FromSeconds(0.8f)).Subscribe(delegate
+			Observable.Timer(TimeSpan.FromSeconds(0.8f)).Subscribe(_ =>
 			{
 				if (weapon.maginSnd)
 				{
@@ -406,13 +406,13 @@ public class FireMode : MonoBehaviour
 				}
 				else
 				{
-					weapon.sliderTrans.DOLocalMove(weapon.endSliderPosition, 0.25f).OnComplete(delegate
+					weapon.sliderTrans.DOLocalMove(weapon.endSliderPosition, 0.25f).OnComplete(() =>
 					{
 						weapon.sliderTrans.DOLocalMove(weapon.startSliderPosition, 0.25f);
 					});
 				}
 			}).AddTo(disposable);
-			Observable.Timer(TimeSpan.FromSeconds(1.3f)).Subscribe(delegate
+			Observable.Timer(TimeSpan.FromSeconds(1.3f)).Subscribe(_ =>
 			{
 				if (weapon.sliderSnd)
 				{
@@ -429,14 +429,14 @@ public class FireMode : MonoBehaviour
 				weapon.reloadSnd.Play();
 			}
 			Observable.Interval(TimeSpan.FromSeconds(0.15f)).Delay(TimeSpan.FromSeconds(1.2f))
-				.TakeWhile((long _) => ammoCurrent.Value < weapon.ammo)
-				.Subscribe(delegate
+				.TakeWhile(_ => ammoCurrent.Value < weapon.ammo)
+				.Subscribe(_ =>
 				{
 					weapon.insertSndList[0].Play();
 					ammoCurrent.Value++;
 				})
 				.AddTo(disposable);
-			Observable.Timer(TimeSpan.FromSeconds(1.2f + 0.15f * (weapon.ammo - ammoCurrent.Value))).Subscribe(delegate
+			Observable.Timer(TimeSpan.FromSeconds(1.2f + 0.15f * (weapon.ammo - ammoCurrent.Value))).Subscribe(_ =>
 			{
 				isReady = true;
 				reloadBtn.interactable = true;
@@ -444,7 +444,7 @@ public class FireMode : MonoBehaviour
 		}
 		else if (type == weaponType.gran)
 		{
-			Observable.Timer(TimeSpan.FromSeconds(1.3f)).Subscribe(delegate
+			Observable.Timer(TimeSpan.FromSeconds(1.3f)).Subscribe(_ =>
 			{
 				if (weapon.reloadSnd)
 				{
@@ -471,15 +471,15 @@ public class FireMode : MonoBehaviour
 			particleSystem.Stop();
 			particleSystem.Play();
 		}
-		weapon.transform.parent.transform.DOLocalMove(weapon.endRecoilPosition, 0.1f).OnComplete(delegate
+		weapon.transform.parent.transform.DOLocalMove(weapon.endRecoilPosition, 0.1f).OnComplete(() =>
 		{
 			weapon.transform.parent.transform.DOLocalMove(weapon.startRecoilPosition, 0.3f);
 		});
-		weapon.transform.parent.transform.DOLocalRotate(weapon.endRecoilAngle, 0.1f).OnComplete(delegate
+		weapon.transform.parent.transform.DOLocalRotate(weapon.endRecoilAngle, 0.1f).OnComplete(() =>
 		{
 			weapon.transform.parent.transform.DOLocalRotate(weapon.startRecoilAngle, 0.3f);
 		});
-		Observable.Timer(TimeSpan.FromSeconds(0.1f + 0.3f)).Subscribe(delegate
+		Observable.Timer(TimeSpan.FromSeconds(0.1f + 0.3f)).Subscribe(_ =>
 		{
 			launcherReloadSound.Play();
 			isReadyLaunch = true;
