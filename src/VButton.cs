@@ -39,8 +39,8 @@ public class VButton : MonoBehaviour {
         if (sprites.Count > x) {
           image.sprite = sprites[x];
         } else {
-          float lol = 1f / (1f + x);          //1/тек.состояние
-          image.color = new Color(startColor.r / lol, startColor.g / lol, startColor.b / lol);  //делим полученные rgb
+          float divisor = 1f / (1f + x);          //1/тек.состояние
+          image.color = new Color(startColor.r / divisor, startColor.g / divisor, startColor.b / divisor);  //делим полученные rgb
         }
       }
     );

@@ -123,7 +123,7 @@ public class VSound : MonoBehaviour
 
             if (vSound != null)
             {
-                vSound.source.Stop(); ;
+                vSound.source.Stop();
             }
         }
     }
@@ -136,7 +136,7 @@ public class VSound : MonoBehaviour
 
             foreach (var item in list)
             {
-                item.source.Pause(); ;
+                item.source.Pause();
             }
         }
         else
