@@ -1,4 +1,4 @@
-// Jobs 11-17: build mode.
+// The build mode.
 using System;
 using System.Linq;
 using RaceGames;

@@ -1,4 +1,4 @@
-// Jobs 18-22: fire mode and zoom.
+// The fire mode and zoom.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;

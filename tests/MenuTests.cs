@@ -1,4 +1,4 @@
-// Jobs 1-10: the menu, the chooser and the game screen.
+// The menu, the chooser and the game screen.
 using System;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Jobs 23-30: settings, sounds, buttons, the ads popup, Android, the drag threshold, the ad
+// Settings, sounds, buttons, the ads popup, Android, the drag threshold, the ad
 // banner and VLab.
 using System;
 using System.Collections.Generic;
